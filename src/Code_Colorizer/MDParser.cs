@@ -8,7 +8,7 @@ namespace Code_Colorizer
         #region Parser Logic
 
         string[] CSharpTypes = new string[] { "int", "long", "float", "double", "bool", "string", "object", "byte", "sbyte", "char", "Console", "Main", "Math", "Exception", "main", "void", "decimal", "Object", "String", "Math", "Double", "byte", "Byte", "sByte", "SByte", "Char", "Bool" };
-        string[] SpecialCharacters = new string[] { "(", "}", "{", ")", ".", ",", "=", "!", ";", ">", "<", ":", "+", "-", "?", "%", "*" };
+        string[] SpecialCharacters = new string[] { " ", "(", "}", "{", ")", ".", ",", "=", "!", ";", ">", "<", ":", "+", "-", "?", "%", "*" };
         string keywordColor;
         string typeColor;
         string stringColor;

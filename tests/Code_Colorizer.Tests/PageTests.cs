@@ -18,6 +18,22 @@ namespace Code_Colorizer.Tests
             return (FrameworkElement)Plugin.Start<App>().RootVisual;
         }
 
+        /// <summary>
+        /// Clicks the named control as the host does.
+        /// </summary>
+        internal static void Click(FrameworkElement page, string name)
+        {
+            Plugin.Raise(((ButtonBase)page.FindName(name)).PerformClick);
+        }
+
+        /// <summary>
+        /// Pastes text into the named text box as the host does.
+        /// </summary>
+        internal static void Paste(FrameworkElement page, string name, string text)
+        {
+            Plugin.Raise(() => ((TextBox)page.FindName(name)).Text = text);
+        }
+
         [Fact]
         public void StartJoinsThePageToItsXaml()
         {
