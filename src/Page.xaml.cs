@@ -14,10 +14,11 @@ namespace Code_Colorizer
 {
     public partial class Page : UserControl
     {
-        String SettingFilePath = @"CodeColorizer\setting.xml";
+        String SettingFilePath = "CodeColorizer/setting.xml";
         public Page()
         {
             InitializeComponent();
+            CreateOrLoadSettingsFile();
         }
 
         private void convertButton_Click(object sender, RoutedEventArgs e)
@@ -196,7 +197,7 @@ namespace Code_Colorizer
                             XmlWriterSettings writerSettings = new XmlWriterSettings();
                             writerSettings.Indent = true;
                             writerSettings.Encoding = Encoding.UTF8;
-                            writerSettings.ConformanceLevel = ConformanceLevel.Fragment;
+                            writerSettings.ConformanceLevel = ConformanceLevel.Document;
                             using (XmlWriter write = XmlWriter.Create(stream, writerSettings))
                             {
                                 write.WriteStartDocument();
