@@ -5,7 +5,6 @@ using System.IO.IsolatedStorage;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Code_Colorizer;
 using Silverlight;
 using Xunit;
 
@@ -71,7 +70,7 @@ namespace Code_Colorizer.Tests
             FrameworkElement page = StartPage();
 
             Assert.IsType<Page>(page);
-            Assert.True(((CheckBox)page.FindName("IsCsharp")).IsChecked);
+            Assert.True(IsChecked(page, "IsCsharp"));
             Assert.Equal("FBEDBB", ((TextBox)page.FindName("TextBoxColor")).Text);
             Assert.Equal("pre", ((TextBox)page.FindName("cssClassName")).Text);
         }
