@@ -49,6 +49,7 @@ namespace Code_Colorizer
             catch (Exception ex)
             {
                 this.Cursor = Cursors.Arrow;
+                convertButton.IsEnabled = true;
                 sourceCode_forCodeProject.Text = ex.Message;
             }
 
@@ -116,7 +117,8 @@ namespace Code_Colorizer
             catch
             {
                 TextBoxColor.Background = new SolidColorBrush(Color.FromArgb(255, 251, 237, 187));
-                TextBoxColor.Text = "FBEDBB";
+                if (TextBoxColor.Text.Trim().Replace("#", "").Length >= 6)
+                    TextBoxColor.Text = "FBEDBB";
             }
         }
 

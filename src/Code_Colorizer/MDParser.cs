@@ -312,7 +312,7 @@ namespace Code_Colorizer
                 {
                     if (normalStr)
                     {
-                        if (initialCode[i - 2] != '\\' && initialCode[i - 1] == '\\')
+                        if (initialCode[i - 1] == '\\' && initialCode[i - 2] != '\\')
                         {
                             detectedWord += "&quot;";
                             continue;
@@ -344,7 +344,7 @@ namespace Code_Colorizer
                 {
                     if (normalStr2)
                     {
-                        if (initialCode[i - 2] != '\\' && initialCode[i - 1] == '\\')
+                        if (initialCode[i - 1] == '\\' && initialCode[i - 2] != '\\')
                         {
                             detectedWord += initialCode[i];                            
                             continue;
@@ -583,7 +583,7 @@ namespace Code_Colorizer
                         else if (IsVBCode)
                         {
                             var vbkeywords = from t in VBKeywords
-                                             where t == detectedWord
+                                             where string.Equals(t, detectedWord, StringComparison.OrdinalIgnoreCase)
                                              select t;
 
 
@@ -833,7 +833,7 @@ namespace Code_Colorizer
                     else if (IsVBCode)
                     {
                         var vbkeywords = from t in VBKeywords
-                                         where t == detectedWord
+                                         where string.Equals(t, detectedWord, StringComparison.OrdinalIgnoreCase)
                                          select t;
                         if (vbkeywords.Count() >= 1)
                         {

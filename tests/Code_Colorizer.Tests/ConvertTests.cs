@@ -37,9 +37,10 @@ namespace Code_Colorizer.Tests
         [Fact]
         public void VBColoursVBKeywordsOnly()
         {
-            string html = Convert("Imports System\nFunction F() As Integer\nusing x", "IsVB");
+            string html = Convert("Imports System\nFunction F() As Integer\nEnd Function\nusing x", "IsVB");
 
-            Assert.StartsWith("<span style=\"color:#0000FF;\">Imports</span> System\n<span style=\"color:#0000FF;\">Function</span> F() <span style=\"color:#0000FF;\">As</span> Integer\n", html);
+            Assert.StartsWith("<span style=\"color:#0000FF;\">Imports</span> System\n<span style=\"color:#0000FF;\">Function</span> F() <span style=\"color:#0000FF;\">As</span> Integer\n"
+                + "<span style=\"color:#0000FF;\">End</span> <span style=\"color:#0000FF;\">Function</span>\n", html);
             Assert.EndsWith("\nusing x ", html);
         }
 
@@ -94,6 +95,7 @@ namespace Code_Colorizer.Tests
                 + "c = <span style=\"color:#A31515;\">'\\''</span>; <span style=\"color:#008000;\">// note</span>\n"
                 + "<span style=\"color:#008000;\">/* x\ny */</span> z ",
                 Convert("s = \"a\\\"b\"; c = '\\''; // note\n/* x\ny */ z"));
+            Assert.Equal("<span style=\"color:#A31515;\">&quot;&quot;</span> + s; ", Convert("\"\" + s;"));
         }
     }
 }

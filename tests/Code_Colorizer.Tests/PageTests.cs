@@ -187,7 +187,9 @@ namespace Code_Colorizer.Tests
 
             Paste(page, "TextBoxColor", "C0C0C0");
             Assert.Equal("C0C0C0", Background(page, "TextBoxColor"));
-            Paste(page, "TextBoxColor", "12");
+            Paste(page, "TextBoxColor", "C0C0C");
+            Assert.Equal("C0C0C", ((TextBox)page.FindName("TextBoxColor")).Text);
+            Paste(page, "TextBoxColor", "C0C0CG");
             Assert.Equal("FBEDBB", ((TextBox)page.FindName("TextBoxColor")).Text);
             Assert.Equal("FBEDBB", Background(page, "TextBoxColor"));
         }
