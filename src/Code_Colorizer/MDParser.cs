@@ -34,14 +34,14 @@ namespace Code_Colorizer
 		
 		public string ParseCode(string initialCode, bool IsCSharpCode, bool IsVBCode)
         {
-            bool normalData = false;
-            bool normalStr = false;
-            bool normalStr2 = false;
-            bool verbatimStr = false;
-            bool verbatimStr2 = false;
+            bool wordEnded = false;
+            bool inString = false;
+            bool inChar = false;
+            bool inBlockComment = false;
+            bool inLineComment = false;
             string detectedWord = "";
             string coloredCode = "";
-            string mainNormal = " ";
+            string separator = " ";
             int lineCounter = 1;
             string spanOfLineNumber = "";
 
@@ -114,13 +114,13 @@ namespace Code_Colorizer
                                         select sp;
 
                 //comments */
-                if (initialCode[i] == '*' && !normalStr && !normalStr2)
+                if (initialCode[i] == '*' && !inString && !inChar)
                 {
                     if (initialCode[i + 1] == '/')
                     {
-                        if (verbatimStr)
+                        if (inBlockComment)
                         {
-                            verbatimStr = false;
+                            inBlockComment = false;
                             coloredCode += detectedWord.Replace("\"", "&quot;") + initialCode[i] + initialCode[i + 1] + "</span>";
                             detectedWord = "";
                             i++;
@@ -128,19 +128,19 @@ namespace Code_Colorizer
                         }
                     }
 
-                    if (verbatimStr || verbatimStr2)
+                    if (inBlockComment || inLineComment)
                     {
                         detectedWord += initialCode[i];
                         continue;
                     }
 
-                    mainNormal = "*";
-                    normalData = true;
+                    separator = "*";
+                    wordEnded = true;
 
                 }
 
                 //comment detector
-                else if (verbatimStr)
+                else if (inBlockComment)
                 {
                     if (isStriped && (initialCode[i] == '\n' || initialCode[i] == '\r'))
                     {
@@ -203,7 +203,7 @@ namespace Code_Colorizer
                 {
                     lineCounter++;
 
-                    if (isStriped && verbatimStr2)
+                    if (isStriped && inLineComment)
                     {
                         coloredCode += detectedWord.Replace("\"", "&quot;") + "</span>";
                         detectedWord = "";
@@ -242,10 +242,10 @@ namespace Code_Colorizer
                         spanOfLineNumber = hasLineNumber ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                         coloredCode += spanOfLineNumber;
-                        verbatimStr2 = false;
+                        inLineComment = false;
                         continue;
                     }
-                    else if (verbatimStr2)
+                    else if (inLineComment)
                     {
                         coloredCode += detectedWord.Replace("\"", "&quot;") + "</span>\n";
 
@@ -253,25 +253,25 @@ namespace Code_Colorizer
 
                         coloredCode += spanOfLineNumber;
                         detectedWord = "";
-                        verbatimStr2 = false;
+                        inLineComment = false;
                         continue;
                     }
 
-                    normalData = true;
-                    mainNormal = "\n";
+                    wordEnded = true;
+                    separator = "\n";
                 }
-                else if (verbatimStr2)
+                else if (inLineComment)
                 {
                     detectedWord += initialCode[i];
                     continue;
                 }
 
                 //first comment detector
-                else if (initialCode[i] == '/' && !normalStr && !normalStr2)
+                else if (initialCode[i] == '/' && !inString && !inChar)
                 {
                     if (initialCode[i + 1] == '/')
                     {
-                        verbatimStr2 = true;
+                        inLineComment = true;
                         coloredCode += "<span style=\"color:#" + this.commentColor + ";\">" + initialCode[i] + initialCode[i + 1] + detectedWord.Replace("\"", "&quot;");
                         detectedWord = "";
                         i++;                        
@@ -279,7 +279,7 @@ namespace Code_Colorizer
                     }
                     else if (initialCode[i + 1] == '*')
                     {
-                        verbatimStr = true;
+                        inBlockComment = true;
                         coloredCode += "<span style=\"color:#" + this.commentColor + ";\">" + initialCode[i] + initialCode[i + 1] + detectedWord.Replace("\"", "&quot;");
                         detectedWord = "";
                         i++;
@@ -287,22 +287,22 @@ namespace Code_Colorizer
                     }
                     else
                     {
-                        normalData = true;
-                        mainNormal = "/";
+                        wordEnded = true;
+                        separator = "/";
                     }
                 }
 
-                else if (initialCode[i] == '\\' && !normalStr && !normalStr2)
+                else if (initialCode[i] == '\\' && !inString && !inChar)
                 {
-                    if (normalStr && initialCode[i - 1] != '\\')
+                    if (inString && initialCode[i - 1] != '\\')
                     {
                         detectedWord += initialCode[i];
                         continue;
                     }
                     else
                     {
-                        normalData = true;
-                        mainNormal = "\\";
+                        wordEnded = true;
+                        separator = "\\";
                     }
 
                 }
@@ -310,7 +310,7 @@ namespace Code_Colorizer
                 //string detector
                 else if (initialCode[i] == '"')
                 {
-                    if (normalStr)
+                    if (inString)
                     {
                         if (initialCode[i - 1] == '\\' && initialCode[i - 2] != '\\')
                         {
@@ -321,7 +321,7 @@ namespace Code_Colorizer
                         {
                             coloredCode += detectedWord.Replace("\"", "&quot;") + "&quot;</span>";
                             detectedWord = "";
-                            normalStr = false;
+                            inString = false;
                             continue;
                         }
 
@@ -330,19 +330,19 @@ namespace Code_Colorizer
                     {
                         coloredCode += "<span style=\"color:#" + this.stringColor + ";\">" + "&quot;" + detectedWord.Replace("\"", "&quot;");
                         detectedWord = "";
-                        normalStr = true;
+                        inString = true;
                         continue;
                     }
 
                 }
-                else if (normalStr)
+                else if (inString)
                 {
                     detectedWord += initialCode[i];
                     continue;
                 }
                 else if (initialCode[i] == '\'')
                 {
-                    if (normalStr2)
+                    if (inChar)
                     {
                         if (initialCode[i - 1] == '\\' && initialCode[i - 2] != '\\')
                         {
@@ -353,7 +353,7 @@ namespace Code_Colorizer
                         {
                             coloredCode += detectedWord.Replace("\"", "&quot;") + initialCode[i] + "</span>";
                             detectedWord = "";
-                            normalStr2 = false;
+                            inChar = false;
                             continue;
                         }
 
@@ -362,12 +362,12 @@ namespace Code_Colorizer
                     {
                         coloredCode += "<span style=\"color:#" + this.stringColor + ";\">" + initialCode[i] + detectedWord.Replace("\"", "&quot;");
                         detectedWord = "";
-                        normalStr2 = true;
+                        inChar = true;
                         continue;
                     }
 
                 }
-                else if (normalStr2)
+                else if (inChar)
                 {
                     detectedWord += initialCode[i];
                     continue;
@@ -375,42 +375,42 @@ namespace Code_Colorizer
                 else if (specialCharacters.Count() >= 1)
                 {
                     //main detector
-                    normalData = true;
-                    mainNormal = specialCharacters.First();
+                    wordEnded = true;
+                    separator = specialCharacters.First();
                 }
 
                 //detect keywords + type
 
-                if (normalData)
+                if (wordEnded)
                 {
                     try
                     {
-                        if (normalStr && isStriped == true)
+                        if (inString && isStriped == true)
                         {
                             coloredCode += "</span>";
-                            normalStr = false;
+                            inString = false;
                         }
-                        if (normalStr2 && isStriped == true)
+                        if (inChar && isStriped == true)
                         {
                             coloredCode += "</span>";
-                            normalStr2 = false;
+                            inChar = false;
                         }
-                        if (verbatimStr2 && isStriped == true)
+                        if (inLineComment && isStriped == true)
                         {
                             coloredCode += "</span>";
-                            verbatimStr2 = false;
+                            inLineComment = false;
                         }
 
                         var cshrptypes = from t in CSharpTypes
                                          where t == detectedWord
                                          select t;
 
-                        normalData = false;
+                        wordEnded = false;
 
                         if (IsCSharpCode == false && IsVBCode == false)
                         {
-                            coloredCode += detectedWord.Replace("\"", "&quot;") + mainNormal;
-                            spanOfLineNumber = hasLineNumber && mainNormal == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
+                            coloredCode += detectedWord.Replace("\"", "&quot;") + separator;
+                            spanOfLineNumber = hasLineNumber && separator == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                             coloredCode += spanOfLineNumber;
                             detectedWord = "";
@@ -426,9 +426,9 @@ namespace Code_Colorizer
                             if (cshrpkeywords.Count() >= 1)
                             {
                                 //keyword (we add the spanOfLineNumber after </pre> if isStriped)
-                                if (isStriped && mainNormal == "\n")
+                                if (isStriped && separator == "\n")
                                 {
-                                    coloredCode += "<span style=\"color:#" + this.keywordColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span></pre>" + mainNormal;
+                                    coloredCode += "<span style=\"color:#" + this.keywordColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span></pre>" + separator;
 
                                     if (lineCounter % 2 == 0)
                                     {
@@ -464,21 +464,21 @@ namespace Code_Colorizer
                                     spanOfLineNumber = hasLineNumber ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
-                                    mainNormal = "";
+                                    separator = "";
                                 }
                                 else
                                 {
-                                    coloredCode += "<span style=\"color:#" + this.keywordColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span>" + mainNormal;
-                                    spanOfLineNumber = hasLineNumber && mainNormal == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
+                                    coloredCode += "<span style=\"color:#" + this.keywordColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span>" + separator;
+                                    spanOfLineNumber = hasLineNumber && separator == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
                                 }
                             }
                             else if (cshrptypes.Count() >= 1)
                             {
-                                if (isStriped && mainNormal == "\n")
+                                if (isStriped && separator == "\n")
                                 {
-                                    coloredCode += "<span style=\"color:#" + this.typeColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span></pre>" + mainNormal;
+                                    coloredCode += "<span style=\"color:#" + this.typeColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span></pre>" + separator;
 
                                     if (lineCounter % 2 == 0)
                                     {
@@ -515,21 +515,21 @@ namespace Code_Colorizer
                                     spanOfLineNumber = hasLineNumber ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
-                                    mainNormal = "";
+                                    separator = "";
                                 }
                                 else
                                 {
-                                    coloredCode += "<span style=\"color:#" + this.typeColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span>" + mainNormal;
-                                    spanOfLineNumber = hasLineNumber && mainNormal == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
+                                    coloredCode += "<span style=\"color:#" + this.typeColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span>" + separator;
+                                    spanOfLineNumber = hasLineNumber && separator == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
                                 }
                             }
                             else
                             {
-                                if (isStriped && mainNormal == "\n")
+                                if (isStriped && separator == "\n")
                                 {
-                                    coloredCode += detectedWord.Replace("\"", "&quot;") + "</pre>" + mainNormal;
+                                    coloredCode += detectedWord.Replace("\"", "&quot;") + "</pre>" + separator;
 
                                     if (lineCounter % 2 == 0)
                                     {
@@ -567,12 +567,12 @@ namespace Code_Colorizer
                                     spanOfLineNumber = hasLineNumber ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
-                                    mainNormal = "";
+                                    separator = "";
                                 }
                                 else
                                 {
-                                    coloredCode += detectedWord.Replace("\"", "&quot;") + mainNormal;
-                                    spanOfLineNumber = hasLineNumber && mainNormal == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
+                                    coloredCode += detectedWord.Replace("\"", "&quot;") + separator;
+                                    spanOfLineNumber = hasLineNumber && separator == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
                                 }
@@ -589,9 +589,9 @@ namespace Code_Colorizer
 
                             if (vbkeywords.Count() >= 1)
                             {
-                                if (isStriped && mainNormal == "\n")
+                                if (isStriped && separator == "\n")
                                 {
-                                    coloredCode += "<span style=\"color:#" + this.keywordColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span></pre>" + mainNormal;
+                                    coloredCode += "<span style=\"color:#" + this.keywordColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span></pre>" + separator;
 
                                     if (lineCounter % 2 == 0)
                                     {
@@ -627,21 +627,21 @@ namespace Code_Colorizer
                                     spanOfLineNumber = hasLineNumber ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
-                                    mainNormal = "";
+                                    separator = "";
                                 }
                                 else
                                 {
-                                    coloredCode += "<span style=\"color:#" + this.keywordColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span>" + mainNormal;
-                                    spanOfLineNumber = hasLineNumber && mainNormal == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
+                                    coloredCode += "<span style=\"color:#" + this.keywordColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span>" + separator;
+                                    spanOfLineNumber = hasLineNumber && separator == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
                                 }
                             }
                             else if (cshrptypes.Count() >= 1)
                             {
-                                if (isStriped && mainNormal == "\n")
+                                if (isStriped && separator == "\n")
                                 {
-                                    coloredCode += "<span style=\"color:#" + this.typeColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span></pre>" + mainNormal;
+                                    coloredCode += "<span style=\"color:#" + this.typeColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span></pre>" + separator;
 
                                     if (lineCounter % 2 == 0)
                                     {
@@ -677,21 +677,21 @@ namespace Code_Colorizer
                                     spanOfLineNumber = hasLineNumber ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
-                                    mainNormal = "";
+                                    separator = "";
                                 }
                                 else
                                 {
-                                    coloredCode += "<span style=\"color:#" + this.typeColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span>" + mainNormal;
-                                    spanOfLineNumber = hasLineNumber && mainNormal == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
+                                    coloredCode += "<span style=\"color:#" + this.typeColor + ";\">" + detectedWord.Replace("\"", "&quot;") + "</span>" + separator;
+                                    spanOfLineNumber = hasLineNumber && separator == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
                                 }
                             }
                             else
                             {
-                                if (isStriped && mainNormal == "\n")
+                                if (isStriped && separator == "\n")
                                 {
-                                    coloredCode += detectedWord.Replace("\"", "&quot;") + "</pre>" + mainNormal;
+                                    coloredCode += detectedWord.Replace("\"", "&quot;") + "</pre>" + separator;
 
                                     if (lineCounter % 2 == 0)
                                     {
@@ -727,12 +727,12 @@ namespace Code_Colorizer
                                     spanOfLineNumber = hasLineNumber ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
-                                    mainNormal = "";
+                                    separator = "";
                                 }
                                 else
                                 {
-                                    coloredCode += detectedWord.Replace("\"", "&quot;") + mainNormal;
-                                    spanOfLineNumber = hasLineNumber && mainNormal == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
+                                    coloredCode += detectedWord.Replace("\"", "&quot;") + separator;
+                                    spanOfLineNumber = hasLineNumber && separator == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                                     coloredCode += spanOfLineNumber;
                                 }
@@ -742,8 +742,8 @@ namespace Code_Colorizer
                     }
                     catch
                     {
-                        coloredCode += detectedWord.Replace("\"", "&quot;") + mainNormal;
-                        spanOfLineNumber = hasLineNumber && mainNormal == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
+                        coloredCode += detectedWord.Replace("\"", "&quot;") + separator;
+                        spanOfLineNumber = hasLineNumber && separator == "\n" ? string.Format("<span style=\"color:#606060;\">{0,4} : </span>", lineCounter) : "";
 
                         coloredCode += spanOfLineNumber;
                     }
@@ -756,41 +756,41 @@ namespace Code_Colorizer
                 }
             }
 
-            mainNormal = "";
+            separator = "";
 
-            if (normalStr && !isStriped)
+            if (inString && !isStriped)
             {
                 coloredCode += detectedWord.Replace("\"", "&quot;") + "</span>";
             }
-            else if (normalStr && isStriped)
+            else if (inString && isStriped)
             {
                 coloredCode += detectedWord.Replace("\"", "&quot;") + "</span></pre>";
             }
-            if (normalStr2 && !isStriped)
+            if (inChar && !isStriped)
             {
                 coloredCode += detectedWord.Replace("\"", "&quot;") + "</span>";
             }
-            else if (normalStr2 && isStriped)
+            else if (inChar && isStriped)
             {
                 coloredCode += detectedWord.Replace("\"", "&quot;") + "</span></pre>";
             }
-            if (verbatimStr2 && !isStriped)
+            if (inLineComment && !isStriped)
             {
                 coloredCode += detectedWord.Replace("\"", "&quot;") + "</span>";
             }
-            else if (verbatimStr2 && isStriped)
+            else if (inLineComment && isStriped)
             {
                 coloredCode += detectedWord.Replace("\"", "&quot;") + "</span></pre>";
             }
-            if (verbatimStr && !isStriped)
+            if (inBlockComment && !isStriped)
             {
                 coloredCode += detectedWord.Replace("\"", "&quot;") + "</span>";
             }
-            else if (verbatimStr && isStriped)
+            else if (inBlockComment && isStriped)
             {
                 coloredCode += detectedWord.Replace("\"", "&quot;") + "</span></pre>";
             }
-            if (normalStr || normalStr2 || verbatimStr2 || verbatimStr)
+            if (inString || inChar || inLineComment || inBlockComment)
             {
                 detectedWord = "";
             }
@@ -798,7 +798,7 @@ namespace Code_Colorizer
             {
                 try
                 {
-                    normalData = false;
+                    wordEnded = false;
 
                     var cshrptypes = from t in CSharpTypes
                                      where t == detectedWord
@@ -852,13 +852,13 @@ namespace Code_Colorizer
                 }
                 catch
                 {
-                    coloredCode += detectedWord.Replace("\"", "&quot;") + mainNormal;
+                    coloredCode += detectedWord.Replace("\"", "&quot;") + separator;
                 }
 
             }
             detectedWord = "";
 
-            if (isStriped && !normalStr && !normalStr2 && !verbatimStr2 && !verbatimStr)
+            if (isStriped && !inString && !inChar && !inLineComment && !inBlockComment)
             {
                 coloredCode += "</pre>";
             }
