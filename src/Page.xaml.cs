@@ -25,8 +25,6 @@ namespace Code_Colorizer
         {
             try
             {
-                string result = "";
-
                 this.Cursor = Cursors.Wait;
                 convertButton.IsEnabled = false;
                 MDParser p = new MDParser();
@@ -39,9 +37,7 @@ namespace Code_Colorizer
                 p.HasLineNumber = HasLineNumber.IsChecked.Value;
                 p.AddDefaultStylesWithinPreTags = addDefaultStylesWithinPreTags.IsChecked.Value;
                 p.CssClassName = cssClassName.Text.Trim();
-                result += p.ParseCode(sourceCode.Text.Trim(), IsCsharp.IsChecked.Value, IsVB.IsChecked.Value);
-
-                sourceCode_forCodeProject.Text = result;
+                sourceCode_forCodeProject.Text = p.ParseCode(sourceCode.Text.Trim(), IsCsharp.IsChecked.Value, IsVB.IsChecked.Value);
 
                 convertButton.IsEnabled = true;
                 this.Cursor = Cursors.Arrow;
@@ -104,8 +100,7 @@ namespace Code_Colorizer
 
             byte b = System.Convert.ToByte(hexValue.Substring(offset, 2), 16);
             
-            Color c = Color.FromArgb(a, r, g, b);
-            return c;
+            return Color.FromArgb(a, r, g, b);
         }
 
         private void TextBoxColor_TextChanged(object sender, TextChangedEventArgs e)
